@@ -113,7 +113,7 @@ namespace sEpendyseis_AA411_B
             ependyseisAA411B m_pre = new ependyseisAA411B();
 
 
-            if(!System.IO.File.Exists(Application.StartupPath + @"\sample.xml"))
+            if(!System.IO.File.Exists(Path.Combine(Application.StartupPath, "sample.xml")))
             {
                 var msg = "Δεν βρέθηκε το αρχείο sample.xml! H εφαρμογή θα τερματιστεί!";
                 mlog(msg);
@@ -122,7 +122,7 @@ namespace sEpendyseis_AA411_B
             }
             
 
-            using (System.IO.StreamReader sr = new System.IO.StreamReader(Application.StartupPath + @"\sample.xml"))
+            using (System.IO.StreamReader sr = new System.IO.StreamReader(Path.Combine(Application.StartupPath, "sample.xml")))
             {
                 sXML = sr.ReadToEnd();
             }
