@@ -7,6 +7,7 @@ namespace sEpendyseis_AA411_B
         public int mSpeed;
         public string mUsername;
         public string mPassword;
+        public string mUrl = "https://www.ependyseis.gr/mis/";
         public ependyseisStep03 Step03;
         public ependyseisStep04 Step04;
         public ependyseisStep08 Step08;

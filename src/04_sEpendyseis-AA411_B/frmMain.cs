@@ -194,7 +194,7 @@ namespace sEpendyseis_AA411_B
 
         private void GoToMainPanel(ependyseisAA411B m_pre)
         {
-            string url = "https://www.ependyseis.gr/mis/";
+            string url = m_pre.mUrl;
             string mAction;
             int speed = 0;
 
@@ -214,7 +214,7 @@ namespace sEpendyseis_AA411_B
 
         private void GoToAddNew(ependyseisAA411B m_pre)
         {
-            string url = "https://www.ependyseis.gr/mis/SAMIS/Common/Controls/SubmissionCallInfo/sbel_additional.list?callid=208";
+            string url = m_pre.mUrl + "SAMIS/Common/Controls/SubmissionCallInfo/sbel_additional.list?callid=208";
             string mAction;
             int speed = 0;
 
@@ -594,9 +594,9 @@ namespace sEpendyseis_AA411_B
                     }
                 }
 
-                if (m_pre.Step04.itm04b.zoiki != null)
+                if (m_pre.Step04.itm04b.melissok != null)
                 {
-                    if (m_pre.Step04.itm04b.zoiki.Count() >= 0)
+                    if (m_pre.Step04.itm04b.melissok.Count() >= 0)
                     {
                         // MELISOKOMIKA
                         mAction = clickElement("#step42_uwtContainertd2");
@@ -636,9 +636,9 @@ namespace sEpendyseis_AA411_B
                             js.ExecuteScript(mAction);
                         }
 
-                        if (m_pre.Step04.itm04b.zoiki != null)
+                        if (m_pre.Step04.itm04b.shrotrofia != null)
                         {
-                            if (m_pre.Step04.itm04b.zoiki.Count() >= 0)
+                            if (m_pre.Step04.itm04b.shrotrofia.Count() >= 0)
                             {
                                 // SHROTROFEIA
                                 mAction = clickElement("#step42_uwtContainertd3");

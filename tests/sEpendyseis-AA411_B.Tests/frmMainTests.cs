@@ -1,10 +1,20 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using OpenQA.Selenium;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -91,6 +101,186 @@ namespace sEpendyseis_AA411_B.Tests
                 var ex = PressStart(form);
                 Assert.IsType<InvalidOperationException>(ex);
                 Assert.Contains(ex.Message, Field<TextBox>(form, "txtLog").Text);
+            }
+        }
+
+        // The stand-in portal, stubs/mis/server.py, on a free port of this machine for one test.
+        sealed class StandIn : IDisposable
+        {
+            public readonly string Url;
+            readonly Process server;
+
+            public StandIn()
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                Url = "http://127.0.0.1:" + port + "/mis/";
+                server = Process.Start(new ProcessStartInfo("python3", "\"" + Repo("stubs/mis/server.py") + "\" " + port) { UseShellExecute = false });
+                for (int i = 0; ; i++)
+                {
+                    try { Records(); return; }
+                    catch (WebException) when (i < 100) { Thread.Sleep(100); }
+                }
+            }
+
+            public List<Dictionary<string, object>> Records(string type = null)
+            {
+                var json = new WebClient { Encoding = Encoding.UTF8 }.DownloadString(Url + "records");
+                return ((object[])new JavaScriptSerializer().DeserializeObject(json)).Cast<Dictionary<string, object>>()
+                    .Where(r => type == null || (string)r["type"] == type).ToList();
+            }
+
+            public void Dispose() { server.Kill(); }
+        }
+
+        // The shipped sample.xml, pointed at the stand-in, with only the given item of the given step.
+        static XDocument Sample(StandIn portal, string step = null, string item = null)
+        {
+            var doc = XDocument.Load(ShippedSample);
+            doc.Root.Element("mUrl").Value = portal.Url;
+            doc.Root.Element("mSpeed").Value = "300";
+            doc.Root.Elements().Where(e => e.Name.LocalName.StartsWith("Step") && e.Name != step).Remove();
+            doc.Root.Element(step)?.Elements().Where(e => e.Name != item).Remove();
+            return doc;
+        }
+
+        // Puts the sample beside the program, presses Start on a new frmMain, and closes the browser it opened.
+        static Exception Run(XDocument sample, out string log)
+        {
+            sample.Save(SamplePath);
+            using (var form = new frmMain())
+            {
+                form.Show();
+                try { return PressStart(form); }
+                finally
+                {
+                    log = Field<TextBox>(form, "txtLog").Text;
+                    Field<IWebDriver>(form, "driver")?.Quit();
+                }
+            }
+        }
+
+        // "name=value" of each value of a sample's element, under the name of the portal's field that the code sets.
+        static List<string> Expected(XElement element)
+        {
+            return element.Elements().Where(e => !e.Name.LocalName.EndsWith("fileUpload"))
+                .Select(e => (e.Name == "f_selGen" ? "Location" : Regex.Replace(e.Name.LocalName, @"^(itm\d+b?|[fz]_|step8_\w+_ctrl0_)", "")) + "=" + e.Value)
+                .OrderBy(s => s).ToList();
+        }
+
+        static List<string> Saved(Dictionary<string, object> record)
+        {
+            return ((Dictionary<string, object>)record["fields"]).Select(f => f.Key + "=" + f.Value).OrderBy(s => s).ToList();
+        }
+
+        static List<Dictionary<string, object>> Forms(StandIn portal, string step, string page, string tab)
+        {
+            return portal.Records("form").Where(r => (string)r["step"] == step && (string)r["page"] == page && (string)r["tab"] == tab).ToList();
+        }
+
+        [Fact]
+        public void StartSignsInAndLogsIt()
+        {
+            var logFile = Path.Combine(Application.StartupPath, "Log_" + DateTime.Now.ToString("yy.MM.dd") + ".txt");
+            File.Delete(logFile);
+            using (var portal = new StandIn())
+            {
+                string log;
+                Assert.Null(Run(Sample(portal), out log));
+
+                Assert.Equal("USERNAME", (string)Assert.Single(portal.Records("signin"))["user"]);
+                Assert.Contains("Logged In!", log);
+                Assert.Contains("Logged In!", File.ReadAllText(logFile));
+            }
+        }
+
+        [Fact]
+        public void Step03SavesOperatingLicences()
+        {
+            using (var portal = new StandIn())
+            {
+                var sample = Sample(portal, "Step03", "itm03");
+                string log;
+                Assert.Null(Run(sample, out log));
+
+                Assert.Equal(Expected(sample.Root.Element("Step03").Element("itm03")), Saved(Assert.Single(Forms(portal, "03", "1", "td0"))));
+            }
+        }
+
+        [Fact]
+        public void Step03SavesAnimals()
+        {
+            using (var portal = new StandIn())
+            {
+                var sample = Sample(portal, "Step03", "itm03b");
+                string log;
+                Assert.Null(Run(sample, out log));
+
+                Assert.Equal(Expected(sample.Root.Element("Step03").Element("itm03b")), Saved(Assert.Single(Forms(portal, "03", "3", "td0"))));
+            }
+        }
+
+        [Fact]
+        public void Step04SavesEveryRowUnderItsTab()
+        {
+            var tabs = new[] { "fytiki", "zoiki", "melissok", "shrotrofia" };
+            using (var portal = new StandIn())
+            {
+                var sample = Sample(portal, "Step04", "itm04b");
+                string log;
+                Assert.Null(Run(sample, out log));
+
+                for (int i = 0; i < tabs.Length; i++)
+                    Assert.Equal(sample.Descendants(tabs[i]).Elements().Select(Expected), Forms(portal, "04", "3", "td" + i).Select(Saved));
+            }
+
+            // Animal-production rows and no beekeeping rows: the animal rows are saved and Start ends without an error.
+            using (var portal = new StandIn())
+            {
+                var sample = Sample(portal, "Step04", "itm04b");
+                sample.Descendants("itm04b").Elements().Where(e => e.Name != "zoiki").Remove();
+                string log;
+                Assert.Null(Run(sample, out log));
+
+                Assert.Equal(sample.Descendants("zoiki").Elements().Select(Expected), Forms(portal, "04", "3", "td1").Select(Saved));
+            }
+        }
+
+        [Fact]
+        public void Step08UploadsEachDocument()
+        {
+            using (var portal = new StandIn())
+            {
+                var sample = Sample(portal, "Step08", "itm08");
+                var rows = sample.Descendants("ependyseisStep08Attachment").ToList();
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    var file = Path.Combine(Application.StartupPath, "document" + i + ".pdf");
+                    File.WriteAllBytes(file, new byte[1000 + i * 700]);
+                    rows[i].Elements().Last().Value = file;
+                }
+                string log;
+                Assert.Null(Run(sample, out log));
+
+                var documents = portal.Records("document");
+                Assert.Equal(rows.Select(Expected), documents.Select(Saved));
+                Assert.Equal(rows.Select(r => Path.GetFileName(r.Elements().Last().Value) + " " + new FileInfo(r.Elements().Last().Value).Length),
+                    documents.Select(d => d["file"] + " " + d["size"]));
+            }
+        }
+
+        [Fact]
+        public void Step08SavesInformationSources()
+        {
+            using (var portal = new StandIn())
+            {
+                var sample = Sample(portal, "Step08", "itm08b");
+                string log;
+                Assert.Null(Run(sample, out log));
+
+                Assert.Equal(Expected(sample.Root.Element("Step08").Element("itm08b")), Saved(Assert.Single(Forms(portal, "08", "1", "td1"))));
             }
         }
     }
