@@ -77,9 +77,6 @@ namespace sEpendyseis_AA411_B.Tests
             File.Copy(ShippedSample, SamplePath, true);
             var settings = (ependyseisAA411B)Call(new frmMain(), "LoadSettings");
 
-            Assert.Equal("chrome", settings.mBrowser);
-            Assert.Equal(2, settings.Step04.itm04b.shrotrofia.Length);
-            Assert.Equal(2, settings.Step08.itm08.Length);
             AssertHolds(XDocument.Load(ShippedSample).Root, settings);
         }
 
@@ -146,19 +143,20 @@ namespace sEpendyseis_AA411_B.Tests
             return doc;
         }
 
-        // Puts the sample beside the program, presses Start on a new frmMain, and closes the browser it opened.
-        static Exception Run(XDocument sample, out string log)
+        // Puts the sample beside the program, presses Start on a new frmMain, which must end without an error,
+        // closes the browser that it opened, and returns the form's log.
+        static string Run(XDocument sample)
         {
             sample.Save(SamplePath);
             using (var form = new frmMain())
             {
                 form.Show();
-                try { return PressStart(form); }
-                finally
+                try
                 {
-                    log = Field<TextBox>(form, "txtLog").Text;
-                    Field<IWebDriver>(form, "driver")?.Quit();
+                    Assert.Null(PressStart(form));
+                    return Field<TextBox>(form, "txtLog").Text;
                 }
+                finally { Field<IWebDriver>(form, "driver")?.Quit(); }
             }
         }
 
@@ -187,8 +185,7 @@ namespace sEpendyseis_AA411_B.Tests
             File.Delete(logFile);
             using (var portal = new StandIn())
             {
-                string log;
-                Assert.Null(Run(Sample(portal), out log));
+                var log = Run(Sample(portal));
 
                 Assert.Equal("USERNAME", (string)Assert.Single(portal.Records("signin"))["user"]);
                 Assert.Contains("Logged In!", log);
@@ -196,29 +193,19 @@ namespace sEpendyseis_AA411_B.Tests
             }
         }
 
-        [Fact]
-        public void Step03SavesOperatingLicences()
+        // The jobs that fill one form: operating licences and animals (step 03), information sources (step 08).
+        [Theory]
+        [InlineData("Step03", "itm03", "03", "1", "td0")]
+        [InlineData("Step03", "itm03b", "03", "3", "td0")]
+        [InlineData("Step08", "itm08b", "08", "1", "td1")]
+        public void StepSavesItsForm(string step, string item, string stepNo, string page, string tab)
         {
             using (var portal = new StandIn())
             {
-                var sample = Sample(portal, "Step03", "itm03");
-                string log;
-                Assert.Null(Run(sample, out log));
+                var sample = Sample(portal, step, item);
+                Run(sample);
 
-                Assert.Equal(Expected(sample.Root.Element("Step03").Element("itm03")), Saved(Assert.Single(Forms(portal, "03", "1", "td0"))));
-            }
-        }
-
-        [Fact]
-        public void Step03SavesAnimals()
-        {
-            using (var portal = new StandIn())
-            {
-                var sample = Sample(portal, "Step03", "itm03b");
-                string log;
-                Assert.Null(Run(sample, out log));
-
-                Assert.Equal(Expected(sample.Root.Element("Step03").Element("itm03b")), Saved(Assert.Single(Forms(portal, "03", "3", "td0"))));
+                Assert.Equal(Expected(sample.Root.Element(step).Element(item)), Saved(Assert.Single(Forms(portal, stepNo, page, tab))));
             }
         }
 
@@ -229,8 +216,7 @@ namespace sEpendyseis_AA411_B.Tests
             using (var portal = new StandIn())
             {
                 var sample = Sample(portal, "Step04", "itm04b");
-                string log;
-                Assert.Null(Run(sample, out log));
+                Run(sample);
 
                 for (int i = 0; i < tabs.Length; i++)
                     Assert.Equal(sample.Descendants(tabs[i]).Elements().Select(Expected), Forms(portal, "04", "3", "td" + i).Select(Saved));
@@ -241,8 +227,7 @@ namespace sEpendyseis_AA411_B.Tests
             {
                 var sample = Sample(portal, "Step04", "itm04b");
                 sample.Descendants("itm04b").Elements().Where(e => e.Name != "zoiki").Remove();
-                string log;
-                Assert.Null(Run(sample, out log));
+                Run(sample);
 
                 Assert.Equal(sample.Descendants("zoiki").Elements().Select(Expected), Forms(portal, "04", "3", "td1").Select(Saved));
             }
@@ -261,26 +246,12 @@ namespace sEpendyseis_AA411_B.Tests
                     File.WriteAllBytes(file, new byte[1000 + i * 700]);
                     rows[i].Elements().Last().Value = file;
                 }
-                string log;
-                Assert.Null(Run(sample, out log));
+                Run(sample);
 
                 var documents = portal.Records("document");
                 Assert.Equal(rows.Select(Expected), documents.Select(Saved));
                 Assert.Equal(rows.Select(r => Path.GetFileName(r.Elements().Last().Value) + " " + new FileInfo(r.Elements().Last().Value).Length),
                     documents.Select(d => d["file"] + " " + d["size"]));
-            }
-        }
-
-        [Fact]
-        public void Step08SavesInformationSources()
-        {
-            using (var portal = new StandIn())
-            {
-                var sample = Sample(portal, "Step08", "itm08b");
-                string log;
-                Assert.Null(Run(sample, out log));
-
-                Assert.Equal(Expected(sample.Root.Element("Step08").Element("itm08b")), Saved(Assert.Single(Forms(portal, "08", "1", "td1"))));
             }
         }
     }
