@@ -33,12 +33,6 @@ namespace sEpendyseis_AA411_B.Tests
         static string ShippedSample = Repo("src/04_sEpendyseis-AA411_B/sample.xml");
         static string SamplePath = Path.Combine(Application.StartupPath, "sample.xml");
 
-        static object Call(frmMain form, string method)
-        {
-            try { return typeof(frmMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null); }
-            catch (TargetInvocationException ex) { throw ex.InnerException; }
-        }
-
         static T Field<T>(frmMain form, string name)
         {
             return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
@@ -75,7 +69,7 @@ namespace sEpendyseis_AA411_B.Tests
         public void ShippedSampleIsReadIntoEverySection()
         {
             File.Copy(ShippedSample, SamplePath, true);
-            var settings = (ependyseisAA411B)Call(new frmMain(), "LoadSettings");
+            var settings = (ependyseisAA411B)typeof(frmMain).GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new frmMain(), null);
 
             AssertHolds(XDocument.Load(ShippedSample).Root, settings);
         }
@@ -240,18 +234,17 @@ namespace sEpendyseis_AA411_B.Tests
             {
                 var sample = Sample(portal, "Step08", "itm08");
                 var rows = sample.Descendants("ependyseisStep08Attachment").ToList();
+                var files = rows.Select((r, i) => Path.Combine(Application.StartupPath, "document" + i + ".pdf")).ToList();
                 for (int i = 0; i < rows.Count; i++)
                 {
-                    var file = Path.Combine(Application.StartupPath, "document" + i + ".pdf");
-                    File.WriteAllBytes(file, new byte[1000 + i * 700]);
-                    rows[i].Elements().Last().Value = file;
+                    File.WriteAllBytes(files[i], new byte[1000 + i * 700]);
+                    rows[i].Elements().Last().Value = files[i];
                 }
                 Run(sample);
 
                 var documents = portal.Records("document");
                 Assert.Equal(rows.Select(Expected), documents.Select(Saved));
-                Assert.Equal(rows.Select(r => Path.GetFileName(r.Elements().Last().Value) + " " + new FileInfo(r.Elements().Last().Value).Length),
-                    documents.Select(d => d["file"] + " " + d["size"]));
+                Assert.Equal(files.Select(f => Path.GetFileName(f) + " " + new FileInfo(f).Length), documents.Select(d => d["file"] + " " + d["size"]));
             }
         }
     }
