@@ -593,92 +593,92 @@ namespace sEpendyseis_AA411_B
                         js.ExecuteScript(mAction);
                     }
                 }
+            }
 
-                if (m_pre.Step04.itm04b.melissok != null)
+            if (m_pre.Step04.itm04b.melissok != null)
+            {
+                if (m_pre.Step04.itm04b.melissok.Count() >= 0)
                 {
-                    if (m_pre.Step04.itm04b.melissok.Count() >= 0)
+                    // MELISOKOMIKA
+                    mAction = clickElement("#step42_uwtContainertd2");
+                    js.ExecuteScript(mAction);
+
+                    //Wait Until page loads
+                    waitMore.Until(d => d.FindElements(By.Id("loadingInfo")).FirstOrDefault().Displayed == false);
+
+                    foreach (ependyseisStep04Itm04bMelissok itm4bf in m_pre.Step04.itm04b.melissok)
                     {
-                        // MELISOKOMIKA
-                        mAction = clickElement("#step42_uwtContainertd2");
+                        // ΠΡΟΣΘΗΚΗ
+                        mAction = clickElement("#dataTable .addnew-button button");
                         js.ExecuteScript(mAction);
 
-                        //Wait Until page loads
-                        waitMore.Until(d => d.FindElements(By.Id("loadingInfo")).FirstOrDefault().Displayed == false);
+                        ///<summary> ΑΡΙΘΜΟΣ ΜΗΤΡΩΟΥ ΕΚΤΡΟΦΕΙΑΣ </summary>
+                        mAction = setValueOfElement("#editTable .FarmCode input", itm4bf.z_FarmCode);
+                        js.ExecuteScript(mAction);
 
-                        foreach (ependyseisStep04Itm04bMelissok itm4bf in m_pre.Step04.itm04b.melissok)
-                        {
-                            // ΠΡΟΣΘΗΚΗ
-                            mAction = clickElement("#dataTable .addnew-button button");
-                            js.ExecuteScript(mAction);
+                        ///<summary> Δ.Ε. ΥΠΑΡΞΗΣ ΓΕΩΡΓ. ΕΚΜΕΤΑΛ. </summary>
+                        mAction = setValueOfElement("#editTable .Location select", itm4bf.z_Location);
+                        js.ExecuteScript(mAction);
 
-                            ///<summary> ΑΡΙΘΜΟΣ ΜΗΤΡΩΟΥ ΕΚΤΡΟΦΕΙΑΣ </summary>
-                            mAction = setValueOfElement("#editTable .FarmCode input", itm4bf.z_FarmCode);
-                            js.ExecuteScript(mAction);
+                        ///<summary> ΠΛΗΘΟΣ ΚΕΦΑΛΩΝ ΕΝΕΡΓΗ ΖΩΙΚΗ ΜΟΝΑΔΑ </summary>
+                        mAction = setValueOfElement("#editTable .CattleCount input", itm4bf.z_CattleCount);
+                        js.ExecuteScript(mAction);
 
-                            ///<summary> Δ.Ε. ΥΠΑΡΞΗΣ ΓΕΩΡΓ. ΕΚΜΕΤΑΛ. </summary>
-                            mAction = setValueOfElement("#editTable .Location select", itm4bf.z_Location);
-                            js.ExecuteScript(mAction);
+                        ///<summary> ΜΕΘΟΔΟΣ ΕΚΤΡΟΦΗΣ/ΠΑΡΑΓΩΓΗΣ </summary>
+                        mAction = setValueOfElement("#editTable .ProductionMethod select", itm4bf.z_ProductionMethod);
+                        js.ExecuteScript(mAction);
 
-                            ///<summary> ΠΛΗΘΟΣ ΚΕΦΑΛΩΝ ΕΝΕΡΓΗ ΖΩΙΚΗ ΜΟΝΑΔΑ </summary>
-                            mAction = setValueOfElement("#editTable .CattleCount input", itm4bf.z_CattleCount);
-                            js.ExecuteScript(mAction);
+                        ///<summary> ΤΥΠΟΣ ΚΕΦΑΛΑΙΟΥ </summary>
+                        mAction = setValueOfElement("#editTable .ProductionType select", itm4bf.z_ProductionType);
+                        js.ExecuteScript(mAction);
 
-                            ///<summary> ΜΕΘΟΔΟΣ ΕΚΤΡΟΦΗΣ/ΠΑΡΑΓΩΓΗΣ </summary>
-                            mAction = setValueOfElement("#editTable .ProductionMethod select", itm4bf.z_ProductionMethod);
-                            js.ExecuteScript(mAction);
+                        mDelay(m_pre.mSpeed);
+                        mAction = clickElement("#editTable .update-button button");
+                        js.ExecuteScript(mAction);
+                    }
+                }
+            }
 
-                            ///<summary> ΤΥΠΟΣ ΚΕΦΑΛΑΙΟΥ </summary>
-                            mAction = setValueOfElement("#editTable .ProductionType select", itm4bf.z_ProductionType);
-                            js.ExecuteScript(mAction);
+            if (m_pre.Step04.itm04b.shrotrofia != null)
+            {
+                if (m_pre.Step04.itm04b.shrotrofia.Count() >= 0)
+                {
+                    // SHROTROFEIA
+                    mAction = clickElement("#step42_uwtContainertd3");
+                    js.ExecuteScript(mAction);
 
-                            mDelay(m_pre.mSpeed);
-                            mAction = clickElement("#editTable .update-button button");
-                            js.ExecuteScript(mAction);
-                        }
+                    //Wait Until page loads
+                    waitMore.Until(d => d.FindElements(By.Id("loadingInfo")).FirstOrDefault().Displayed == false);
 
-                        if (m_pre.Step04.itm04b.shrotrofia != null)
-                        {
-                            if (m_pre.Step04.itm04b.shrotrofia.Count() >= 0)
-                            {
-                                // SHROTROFEIA
-                                mAction = clickElement("#step42_uwtContainertd3");
-                                js.ExecuteScript(mAction);
+                    foreach (ependyseisStep04Itm04bShrotrofia itm4bf in m_pre.Step04.itm04b.shrotrofia)
+                    {
+                        // ΠΡΟΣΘΗΚΗ
+                        mAction = clickElement("#dataTable .addnew-button button");
+                        js.ExecuteScript(mAction);
 
-                                //Wait Until page loads
-                                waitMore.Until(d => d.FindElements(By.Id("loadingInfo")).FirstOrDefault().Displayed == false);
+                        ///<summary> ΑΡΙΘΜΟΣ ΜΗΤΡΩΟΥ ΕΚΤΡΟΦΕΙΑΣ </summary>
+                        mAction = setValueOfElement("#editTable .FarmCode input", itm4bf.z_FarmCode);
+                        js.ExecuteScript(mAction);
 
-                                foreach (ependyseisStep04Itm04bShrotrofia itm4bf in m_pre.Step04.itm04b.shrotrofia)
-                                {
-                                    // ΠΡΟΣΘΗΚΗ
-                                    mAction = clickElement("#dataTable .addnew-button button");
-                                    js.ExecuteScript(mAction);
+                        ///<summary> Δ.Ε. ΥΠΑΡΞΗΣ ΓΕΩΡΓ. ΕΚΜΕΤΑΛ. </summary>
+                        mAction = setValueOfElement("#editTable .Location select", itm4bf.z_Location);
+                        js.ExecuteScript(mAction);
 
-                                    ///<summary> ΑΡΙΘΜΟΣ ΜΗΤΡΩΟΥ ΕΚΤΡΟΦΕΙΑΣ </summary>
-                                    mAction = setValueOfElement("#editTable .FarmCode input", itm4bf.z_FarmCode);
-                                    js.ExecuteScript(mAction);
+                        ///<summary> ΠΛΗΘΟΣ ΚΕΦΑΛΩΝ ΕΝΕΡΓΗ ΖΩΙΚΗ ΜΟΝΑΔΑ </summary>
+                        mAction = setValueOfElement("#editTable .CattleCount input", itm4bf.z_CattleCount);
+                        js.ExecuteScript(mAction);
 
-                                    ///<summary> Δ.Ε. ΥΠΑΡΞΗΣ ΓΕΩΡΓ. ΕΚΜΕΤΑΛ. </summary>
-                                    mAction = setValueOfElement("#editTable .Location select", itm4bf.z_Location);
-                                    js.ExecuteScript(mAction);
+                        ///<summary> ΤΥΠΟΣ ΚΕΦΑΛΑΙΟΥ </summary>
+                        mAction = setValueOfElement("#editTable .ProductionType select", itm4bf.z_ProductionType);
+                        js.ExecuteScript(mAction);
 
-                                    ///<summary> ΠΛΗΘΟΣ ΚΕΦΑΛΩΝ ΕΝΕΡΓΗ ΖΩΙΚΗ ΜΟΝΑΔΑ </summary>
-                                    mAction = setValueOfElement("#editTable .CattleCount input", itm4bf.z_CattleCount);
-                                    js.ExecuteScript(mAction);
+                        ///<summary> ΜΕΘΟΔΟΣ ΕΚΤΡΟΦΗΣ/ΠΑΡΑΓΩΓΗΣ </summary>
+                        mAction = setValueOfElement("#editTable .ProductionMethod select", itm4bf.z_ProductionMethod);
+                        js.ExecuteScript(mAction);
 
-                                    ///<summary> ΤΥΠΟΣ ΚΕΦΑΛΑΙΟΥ </summary>
-                                    mAction = setValueOfElement("#editTable .ProductionType select", itm4bf.z_ProductionType);
-                                    js.ExecuteScript(mAction);
-
-                                    ///<summary> ΜΕΘΟΔΟΣ ΕΚΤΡΟΦΗΣ/ΠΑΡΑΓΩΓΗΣ </summary>
-                                    mAction = setValueOfElement("#editTable .ProductionMethod select", itm4bf.z_ProductionMethod);
-                                    js.ExecuteScript(mAction);
-
-                                    mDelay(m_pre.mSpeed);
-                                    mAction = clickElement("#editTable .update-button button");
-                                    js.ExecuteScript(mAction);
-                                }
-                            }
-                        }
+                        mDelay(m_pre.mSpeed);
+                        mAction = clickElement("#editTable .update-button button");
+                        js.ExecuteScript(mAction);
                     }
                 }
             }

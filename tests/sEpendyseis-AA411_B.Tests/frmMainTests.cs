@@ -216,14 +216,14 @@ namespace sEpendyseis_AA411_B.Tests
                     Assert.Equal(sample.Descendants(tabs[i]).Elements().Select(Expected), Forms(portal, "04", "3", "td" + i).Select(Saved));
             }
 
-            // Animal-production rows and no beekeeping rows: the animal rows are saved and Start ends without an error.
+            // Pig-farm rows with no animal or beekeeping rows: they are saved under their tab and Start ends without an error.
             using (var portal = new StandIn())
             {
                 var sample = Sample(portal, "Step04", "itm04b");
-                sample.Descendants("itm04b").Elements().Where(e => e.Name != "zoiki").Remove();
+                sample.Descendants("itm04b").Elements().Where(e => e.Name != "shrotrofia").Remove();
                 Run(sample);
 
-                Assert.Equal(sample.Descendants("zoiki").Elements().Select(Expected), Forms(portal, "04", "3", "td1").Select(Saved));
+                Assert.Equal(sample.Descendants("shrotrofia").Elements().Select(Expected), Forms(portal, "04", "3", "td3").Select(Saved));
             }
         }
 
