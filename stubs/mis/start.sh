@@ -6,13 +6,13 @@
 set -e
 cd "$(dirname "$0")/../.."
 PORT=${1:-8089}
-OUT=src/04_sEpendyseis-AA411_B/bin/Debug/net48
-dotnet build src/04_sEpendyseis-AA411_B
+OUT=src/sEpendyseis-AA411_B/bin/Debug/net48
+dotnet build src/sEpendyseis-AA411_B
 mkdir -p "$OUT/documents"
 head -c 20480 /dev/urandom > "$OUT/documents/adeia.pdf"
 head -c 51200 /dev/urandom > "$OUT/documents/meleti.pdf"
 sed -e "s#https://www.ependyseis.gr/mis/#http://127.0.0.1:$PORT/mis/#" -e "s#C:\\\\ependyseis\\\\#$PWD/$OUT/documents/#" \
-    src/04_sEpendyseis-AA411_B/sample.xml > "$OUT/sample.xml"
+    src/sEpendyseis-AA411_B/sample.xml > "$OUT/sample.xml"
 python3 stubs/mis/server.py "$PORT" &
 trap 'kill $!' EXIT
 mono "$OUT/sEpendyseis-AA411_B.exe"

@@ -30,7 +30,7 @@ namespace sEpendyseis_AA411_B.Tests
             return Path.Combine(dir.FullName, path);
         }
 
-        static string ShippedSample = Repo("src/04_sEpendyseis-AA411_B/sample.xml");
+        static string ShippedSample = Repo("src/sEpendyseis-AA411_B/sample.xml");
         static string SamplePath = Path.Combine(Application.StartupPath, "sample.xml");
 
         static T Field<T>(frmMain form, string name)
