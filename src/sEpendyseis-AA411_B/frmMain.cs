@@ -195,8 +195,6 @@ namespace sEpendyseis_AA411_B
         private void GoToMainPanel(ependyseisAA411B m_pre)
         {
             string url = m_pre.mUrl;
-            string mAction;
-            int speed = 0;
 
             mlog("Procedure Started");
             driver.Navigate().GoToUrl(url);
@@ -216,7 +214,6 @@ namespace sEpendyseis_AA411_B
         {
             string url = m_pre.mUrl + "SAMIS/Common/Controls/SubmissionCallInfo/sbel_additional.list?callid=208";
             string mAction;
-            int speed = 0;
 
             mlog("Procedure Started");
             driver.Navigate().GoToUrl(url);
