@@ -691,7 +691,7 @@ namespace sEpendyseis_AA411_B
             waitMore.Until(d => d.FindElements(By.Id("step8_uwtContainer__ctl0_tab8_1_btnAdd")).Count >0);
 
             int cnt = 0;
-            foreach (ependyseisStep08Attachment itm4bf in m_pre.Step08.itm08)
+            foreach (ependyseisStep08Attachment attachment in m_pre.Step08.itm08)
             {
                 cnt = driver.FindElement(By.Id("step8_uwtContainer__ctl0_tab8_1_tablePanel")).FindElements(By.TagName("tr")).Count;
 
@@ -707,13 +707,13 @@ namespace sEpendyseis_AA411_B
                 mDelay(m_pre.mSpeed);
 
 
-                mAction = setValueOfElement("#step8_uwtContainer__ctl0_tab8_1_myListView_ctrl"+cnt+"_cmbADS_DocumentCode", itm4bf.step8_uwtContainer__ctl0_tab8_1_myListView_ctrl0_cmbADS_DocumentCode);
+                mAction = setValueOfElement("#step8_uwtContainer__ctl0_tab8_1_myListView_ctrl"+cnt+"_cmbADS_DocumentCode", attachment.step8_uwtContainer__ctl0_tab8_1_myListView_ctrl0_cmbADS_DocumentCode);
                 js.ExecuteScript(mAction);
 
-                mAction = setValueOfElement("#step8_uwtContainer__ctl0_tab8_1_myListView_ctrl" + cnt + "_txtADS_Description", itm4bf.step8_uwtContainer__ctl0_tab8_1_myListView_ctrl0_txtADS_Description);
+                mAction = setValueOfElement("#step8_uwtContainer__ctl0_tab8_1_myListView_ctrl" + cnt + "_txtADS_Description", attachment.step8_uwtContainer__ctl0_tab8_1_myListView_ctrl0_txtADS_Description);
                 js.ExecuteScript(mAction);
 
-                mAction = setValueOfElement("#step8_uwtContainer__ctl0_tab8_1_myListView_ctrl" + cnt + "_txtADS_Comments", itm4bf.step8_uwtContainer__ctl0_tab8_1_myListView_ctrl0_txtADS_Comments);
+                mAction = setValueOfElement("#step8_uwtContainer__ctl0_tab8_1_myListView_ctrl" + cnt + "_txtADS_Comments", attachment.step8_uwtContainer__ctl0_tab8_1_myListView_ctrl0_txtADS_Comments);
                 js.ExecuteScript(mAction);
 
                 //Click File Fied and Enter value
@@ -723,7 +723,7 @@ namespace sEpendyseis_AA411_B
                 waitMore.Until(d => d.FindElements(By.Id("step8_uwtContainer__ctl0_tab8_1_myListView_ctrl"+cnt+"_fileUpload")).Count > 0);
 
                 IWebElement fuElement = driver.FindElement(By.Id("step8_uwtContainer__ctl0_tab8_1_myListView_ctrl"+cnt+"_fileUpload"));
-                fuElement.SendKeys(itm4bf.step8_uwtContainer__ctl0_tab8_1_myListView_ctrl0_fileUpload);
+                fuElement.SendKeys(attachment.step8_uwtContainer__ctl0_tab8_1_myListView_ctrl0_fileUpload);
 
 
 
